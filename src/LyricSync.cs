@@ -232,7 +232,8 @@ namespace LyricSync
         {
             if (m_iTunes != null)
             {
-                Marshal.ReleaseComObject(m_iTunes);
+                if (Marshal.IsComObject(m_iTunes))
+                    Marshal.ReleaseComObject(m_iTunes);
                 m_iTunes = null;
             }
         }
