@@ -155,6 +155,7 @@ namespace LyricSync
 			if (!m_bFinished)
 			{
 				var result = MessageBox.Show("処理を中断して終了しても良いですか?","LyricSync",MessageBoxButtons.OKCancel,MessageBoxIcon.Question,MessageBoxDefaultButton.Button2);
+				e.Cancel = result != DialogResult.OK;
 				if (result == DialogResult.OK)
 				{
 					m_bQuit = true;
