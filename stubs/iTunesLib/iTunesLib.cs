@@ -114,7 +114,7 @@ namespace iTunesLib
 			}
 			var library = new Source(folder, LibraryXMLPath, "ライブラリ", ITSourceKind.ITSourceKindLibrary);
 			sources.Add(library);
-			LibraryPlaylist = library.Playlist;
+			LibraryPlaylist = library;
 			string ipods = Path.Combine(folder, "iPods");
 			if (Directory.Exists(ipods))
 			{
@@ -183,7 +183,6 @@ namespace iTunesLib
 		public string Name { get; private set; }
 		public ITSourceKind Kind { get; private set; }
 		public IITPlaylistCollection Playlists { get { return new Items { this }; } }
-		public Source Playlist { get { return this; } }
 		ITPlaylistKind IITPlaylist.Kind { get { return ITPlaylistKind.ITPlaylistKindLibrary; } }
 		public IITTrackCollection Tracks { get { return tracks; } }
 		public string ArtworkFolder { get; private set; }
