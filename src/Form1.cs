@@ -159,9 +159,10 @@ namespace LyricSync
 				if (result == DialogResult.OK)
 				{
 					m_bQuit = true;
-					m_WaitUI.WaitOne();
-					m_thread.Join();
+					// スレッドの Invoke を処理しながら待つ
+					while (!m_WaitUI.WaitOne(100)) Application.DoEvents();
 					m_WaitUI.Release();
+					while (!m_thread.Join(100)) Application.DoEvents();
 				}
 			}
 		}

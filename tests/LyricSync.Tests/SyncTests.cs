@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using iTunesUtils;
@@ -124,6 +125,34 @@ namespace LyricSync.Tests
 
 			Assert.Equal(new[] { "処理を中断して終了しても良いですか?" }, Messages);
 			Assert.EndsWith("--- 完了しました ---", log.Text);
+		}
+
+		[Fact]
+		public void ClosingMidRunWithOKStopsTheRunWithoutHanging()
+		{
+			Load(new Mode { LyricMode = Mode.LyricsSyncMode.PutIfEmpty, RatingMode = Mode.RatingSyncMode.PutAll });
+			var quit = typeof(Form1).GetField("m_bQuit", BindingFlags.NonPublic | BindingFlags.Instance);
+			Form1 form = null;
+			// 最初の曲の歌詞の転送で閉じ、OK の後で Form1 のログの Invoke に進む
+			LyricSync.OnLyricsTransferred += (track, lyrics, fromITunes, toITunes) =>
+			{
+				form.BeginInvoke(new MethodInvoker(form.Close));
+				SpinWait.SpinUntil(() => (bool)quit.GetValue(form));
+			};
+			var ui = new Thread(() =>
+			{
+				form = new Form1();
+				AnswerMessageBoxes(DialogResult.OK);
+				Application.Run(form);
+			});
+			ui.SetApartmentState(ApartmentState.STA);
+			ui.IsBackground = true;
+			ui.Start();
+
+			Assert.True(ui.Join(10000));
+			Assert.Equal(new[] { "処理を中断して終了しても良いですか?" }, Messages);
+			// 二曲目からは同期しない
+			Assert.Equal(80, Track(Classic, IPodHigher).Rating);
 		}
 	}
 }
