@@ -274,6 +274,11 @@ namespace LyricSync
                         }
                         // 再度行く
                     }
+                    else
+                    {
+                        ex = e;
+                        break;
+                    }
                 }
                 // 待機しておかないとすぐに再送してしまう
                 Thread.Sleep(707);

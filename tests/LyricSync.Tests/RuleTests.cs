@@ -34,6 +34,19 @@ namespace LyricSync.Tests
 		}
 
 		[Fact]
+		public void InvokeRethrowsOtherCOMErrorsAtOnce()
+		{
+			var failure = new COMException("failure", unchecked((int)0x80004005));
+			LyricSync.OnWaitingITunes += e => { };
+			int calls = 0;
+			Assert.Same(failure, Assert.Throws<COMException>(() => LyricSync.Invoke(() =>
+			{
+				if (++calls > 1) throw new System.InvalidOperationException("retried");
+				throw failure;
+			})));
+		}
+
+		[Fact]
 		public void AlbumsAndArtistsAreMadeFromTheLibrary()
 		{
 			var tracks = AudioItem.LoadLibrary(Path.Combine(Folder, Library)).Values;
