@@ -12,7 +12,7 @@ namespace iTunesUtils
 		{
 			var os=itunes.ConvertTrack2(ref track);
 			Console.Write("  Convert");
-			while (os.InProgress)
+			while (os != null && os.InProgress)
 			{
 				Console.Write("."); 
 				Thread.Sleep(1000);
