@@ -21,7 +21,7 @@ namespace LyricSync
 				string reason = null;
 				try
 				{
-					// LyricSync.Invoke はCOMエラーを待ち続けるので、直接呼ぶ
+					// 起動できなければ例外になる
 					LyricSync.GetITunes();
 					Succeeded = true;
 				}
@@ -29,14 +29,21 @@ namespace LyricSync
 				{
 					reason = ex.Message;
 				}
-				BeginInvoke(new MethodInvoker(() =>
+				try
 				{
-					if (!Succeeded)
+					BeginInvoke(new MethodInvoker(() =>
 					{
-						MessageBox.Show(this, string.Format("iTunesを起動できませんでした。\r\n\r\n{0}", reason), LyricSync.GetApplicationName(), MessageBoxButtons.OK, MessageBoxIcon.Hand);
-					}
-					Close();
-				}));
+						if (!Succeeded)
+						{
+							MessageBox.Show(this, string.Format("iTunesを起動できませんでした。\r\n\r\n{0}", reason), LyricSync.GetApplicationName(), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+						}
+						Close();
+					}));
+				}
+				catch (InvalidOperationException)
+				{
+					// 起動を待たずに閉じられた
+				}
 			}).Start();
 		}
 	}

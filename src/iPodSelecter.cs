@@ -19,13 +19,13 @@ namespace LyricSync
 			LyricSync.Invoke(() => ipods = LyricSync.GetITunes().GetIPods().ToArray());
 			listBox1.DisplayMember = "Name";
 			listBox1.Items.AddRange(ipods);
-			listBox1.SelectedIndex = 0;
+			if (ipods.Length > 0) listBox1.SelectedIndex = 0;
 		}
 
 		private void button1_Click(object sender, EventArgs e)
 		{
 			SelectedIPodSource = (IITSource)listBox1.SelectedItem;
-			Cancelled = false;
+			Cancelled = SelectedIPodSource == null;
 			Close();
 		}
 

@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using iTunesLib;
 using iTunesUtils;
@@ -26,6 +29,28 @@ namespace LyricSync.Tests
 			var w = new ProgressForLaunchingITunes();
 			Application.Run(w);
 			Assert.True(w.Succeeded);
+		}
+
+		[Fact]
+		public void ClosingTheLaunchWindowBeforeITunesStartsEndsQuietly()
+		{
+			// iTunes はライブラリが読めるまで起動を終えない
+			string library = Path.Combine(Folder, Library);
+			File.Move(library, library + ".saved");
+			Process.Start("mkfifo", "\"" + library + "\"").WaitForExit();
+			var crashes = new List<object>();
+			UnhandledExceptionEventHandler crashed = (s, e) => crashes.Add(e.ExceptionObject);
+			AppDomain.CurrentDomain.UnhandledException += crashed;
+			var w = new ProgressForLaunchingITunes();
+			w.Shown += (s, e) => w.BeginInvoke(new MethodInvoker(w.Close));
+			Application.Run(w);
+			Assert.False(w.Succeeded);
+			Process.Start("cp", "\"" + library + ".saved\" \"" + library + "\"");
+			Assert.True(SpinWait.SpinUntil(() => w.Succeeded, 5000));
+			// 閉じたフォームへの通知で落ちないこと
+			Thread.Sleep(300);
+			AppDomain.CurrentDomain.UnhandledException -= crashed;
+			Assert.Empty(crashes);
 		}
 
 		[Fact]
@@ -74,6 +99,15 @@ namespace LyricSync.Tests
 		public void CancellingTheIPodListCancels()
 		{
 			OnOpen<iPodSelecter>(w => Find<Button>(w, "button2").PerformClick());
+			var e = Assert.Throws<TargetInvocationException>(() => SelectIPod(2));
+			Assert.Equal("キャンセルしました", e.InnerException.Message);
+		}
+
+		[Fact]
+		public void AnEmptyIPodListCanOnlyBeCancelled()
+		{
+			Directory.Delete(Path.Combine(Folder, "iPods"), true);
+			OnOpen<iPodSelecter>(w => Find<Button>(w, "button1").PerformClick());
 			var e = Assert.Throws<TargetInvocationException>(() => SelectIPod(2));
 			Assert.Equal("キャンセルしました", e.InnerException.Message);
 		}
