@@ -43,7 +43,7 @@ namespace LyricSync
 		{
 			LyricSync.OnLyricsTransferred += new LyricSync.OnLyricsTransferredEvent(OnLyricSync);
 			LyricSync.OnRatingUpdated += new LyricSync.OnRatingUpdatedEvent(OnRatingSync);
-			LyricSync.OnArtworkTransferred += new LyricSync.OnArtworkTransferredEveent(OnArtworkSync);
+			LyricSync.OnArtworkTransferred += new LyricSync.OnArtworkTransferredEvent(OnArtworkSync);
 			LyricSync.OnWaitingITunes += new LyricSync.OnWaitingITunesEvent(OnWaiting);
 			LyricSync.OnReleaseWaitingITunes += new LyricSync.OnReleaseWaitingITunesEvent(OnRelease);
 			for (int i = 0; i < LyricSync.m_iPod.Count; i++)

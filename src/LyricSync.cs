@@ -37,7 +37,7 @@ namespace LyricSync
 
         public delegate void OnRatingUpdatedEvent(IITTrack track, int rating, Boolean bMasterIsITunes, Boolean bSlaveIsITunes);
 
-        public delegate void OnArtworkTransferredEveent(IITFileOrCDTrack track);
+        public delegate void OnArtworkTransferredEvent(IITFileOrCDTrack track);
 
         public delegate void OnWaitingITunesEvent(COMException reason);
 
@@ -51,7 +51,7 @@ namespace LyricSync
 
         private static OnLyricsTransferredEvent onLyricsTransferred = null;
         private static OnRatingUpdatedEvent onRatingUpdated = null;
-        private static OnArtworkTransferredEveent onArtworkTransferred = null;
+        private static OnArtworkTransferredEvent onArtworkTransferred = null;
         private static OnWaitingITunesEvent onWaitingITunes = null;
         private static OnReleaseWaitingITunesEvent onReleaseWaitingITunes = null;
         private static OnErrorEvent onError = null;
@@ -84,7 +84,7 @@ namespace LyricSync
             }
         }
 
-        public static event OnArtworkTransferredEveent OnArtworkTransferred
+        public static event OnArtworkTransferredEvent OnArtworkTransferred
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
@@ -156,7 +156,7 @@ namespace LyricSync
         /// <summary>
         /// 永続IDで引く。iTunesLibraryの中から、モードその②で引く。
         /// </summary>
-        public static ILookup<string, AudioItem> m_TracssByPID = null;
+        public static ILookup<string, AudioItem> m_TracksByPID = null;
 
         /// <summary>
         /// iPod上の一覧。これは逐次iTunes.TrackCollectionから得る。
@@ -420,7 +420,7 @@ namespace LyricSync
 
             var tracks = AudioItem.LoadLibrary(app.LibraryXMLPath).Values;
             m_TracksByHash = tracks.ToLookup(x => CreateHash(x));
-            m_TracssByPID = tracks.ToLookup(x => x.PersistentID);
+            m_TracksByPID = tracks.ToLookup(x => x.PersistentID);
         }
 
         /// <summary>
@@ -818,12 +818,12 @@ namespace LyricSync
 
             // 再生回数の一番多い所を探して行く
             string pid = m_TracksByHash[hash].OrderByDescending(x => x.PlayCount).ElementAt(0).PersistentID;
-            IITTrack destnation = null;
+            IITTrack destination = null;
             Invoke(() =>
             {
-                destnation = GetITunes().GetTrack<IITTrack>(pid);
+                destination = GetITunes().GetTrack<IITTrack>(pid);
             });
-            if (destnation == null)
+            if (destination == null)
             {
                 return false;
             }
@@ -841,7 +841,7 @@ namespace LyricSync
 
             Invoke(() =>
             {
-                destnation.PlayedCount += count;
+                destination.PlayedCount += count;
             });
 
             return true;

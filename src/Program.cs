@@ -24,9 +24,9 @@ namespace LyricSync
             }
         }
 
-        class CancelledExecption : MessageBoxException
+        class CancelledException : MessageBoxException
         {
-            public CancelledExecption()
+            public CancelledException()
                 : base("キャンセルしました", MessageBoxIcon.Asterisk)
             {
             }
@@ -79,7 +79,7 @@ namespace LyricSync
                 Application.Run(w1);
                 if (w1.Cancelled)
                 {
-                    throw new CancelledExecption();
+                    throw new CancelledException();
                 }
                 LyricSync.TargetSource = w1.SelectedIPodSource;
             }
