@@ -16,7 +16,7 @@ namespace LyricSync
 		bool m_bFinished = false;
 		bool m_bWaiting = false;
 
-		DateTime m_bStartTime = DateTime.Now;
+		DateTime m_StartTime = DateTime.Now;
 		Semaphore m_WaitUI = new Semaphore(1, 1);
 		
 		public Form1()
@@ -26,7 +26,7 @@ namespace LyricSync
 		}
 		void ThreadBody()
 		{
-			m_bStartTime = System.DateTime.Now;
+			m_StartTime = System.DateTime.Now;
 			LyricSync.DoSync(Progress);
 			m_bFinished=true;
 			BeginInvoke(new MethodInvoker(
@@ -82,7 +82,7 @@ namespace LyricSync
 					listView1.Items[index].StateImageIndex = (int)result;
 				}
 			));	
-			var partial = System.DateTime.Now - m_bStartTime;
+			var partial = System.DateTime.Now - m_StartTime;
 			partial = new TimeSpan(0, 0, (int)(partial.TotalSeconds / index * (total - index)));
 			string msg=string.Format("( {0} / {1} 曲 ) -  残り {2}", index, total, TimeSpanToString(partial));
 			Invoke(new MethodInvoker(()=>label1.Text=msg));

@@ -245,7 +245,7 @@ namespace LyricSync
         /// なお、このメソッドはモーダルでブロッキングされます
         /// ですので、スレッドから呼び出すなら、分けてください
         /// </summary>
-        public static void Invoke(Method foo)
+        public static void Invoke(Method method)
         {
             COMException ex = null;
             bool bShown = false;
@@ -253,7 +253,7 @@ namespace LyricSync
             {
                 try
                 {
-                    foo();
+                    method();
                     break;
                 }
                 catch (COMException e)
@@ -344,7 +344,7 @@ namespace LyricSync
             return String.Format("{0} {1} {2}", track.Name, track.Artist, track.Album);
         }
 
-        protected static ILookup<string, IITFileOrCDTrack> LoadLibararySource(IITTrackCollection collection, Func<int, int, string, bool> progress)
+        protected static ILookup<string, IITFileOrCDTrack> LoadTrackCollection(IITTrackCollection collection, Func<int, int, string, bool> progress)
         {
             List<IITFileOrCDTrack> tracks = new List<IITFileOrCDTrack>();
 
@@ -363,12 +363,12 @@ namespace LyricSync
                     break;
                 }
 
-                bool condition = false;
+                bool excluded = false;
                 Invoke(() =>
                 {
-                    condition = track.Podcast || track.VideoKind != ITVideoKind.ITVideoKindNone;
+                    excluded = track.Podcast || track.VideoKind != ITVideoKind.ITVideoKindNone;
                 });
-                if (!condition)
+                if (!excluded)
                 {
                     tracks.Add(track);
                 }
@@ -435,7 +435,7 @@ namespace LyricSync
             {
                 tracks = TargetSource.GetPrimaryPlaylist().Tracks;
             });
-            m_iPod = LoadLibararySource(tracks, progress);
+            m_iPod = LoadTrackCollection(tracks, progress);
         }
 
         /// <summary>
