@@ -284,7 +284,7 @@ namespace LyricSync
                 Thread.Sleep(707);
             }
 
-            #region 2.8 COMメソッド呼び出しの*ロバストな*ブラッシュアップ
+            #region COMメソッド呼び出しの*ロバストな*ブラッシュアップ
 
             if (bShown)
             {
@@ -296,7 +296,7 @@ namespace LyricSync
 
             #endregion
 
-            #region 2.8 （ユーザーによるiTunesLibraryのアクセス救済が除外された時の）エラー報告をラップする
+            #region （ユーザーによるiTunesLibraryのアクセス救済が除外された時の）エラー報告をラップする
 
             if (ex != null)
             {
@@ -374,10 +374,10 @@ namespace LyricSync
                 }
             }
 
-            return tracks.ToLookup(x => CreateHash(x as IITTrack));
+            return tracks.ToLookup(x => CreateHash(x));
         }
 
-        #region 2.8 - アプリケーション名とアイコンの取得（メインイベントに記載すると起動しないので）
+        #region アプリケーション名とアイコンの取得（メインイベントに記載すると起動しないので）
 
         public static string GetApplicationName()
         {
@@ -899,7 +899,7 @@ namespace LyricSync
                         // iPod上にはない。
                         return;
                     }
-                    if (t.Artwork.Count > 0) // 2.6
+                    if (t.Artwork.Count > 0)
                     {
                         t.Artwork[1].SaveArtworkToFile(filename);
                         artwork.Add(filename);

@@ -198,7 +198,7 @@ namespace iTunesUtils
 				ir.MoveToContent();
 				ir.ReadStartElement("plist");
 				ir.ReadStartElement("dict");
-				string key = ir.ReadElementContentAsString();;
+				string key = ir.ReadElementContentAsString();
 				while (key != "Tracks")
 				{
 					key = ir.ReadElementContentAsString();
